@@ -233,8 +233,8 @@ namespace StudioSpell
 
 
 		private void OnCheckDocumentClicked(object s, CheckDocumentEventArgs e){
-			openInTextView(e.Document);
-			checkDocument(e.Document.Document);
+			openInTextView((ProjectItem)e.Document);
+			checkDocument(((ProjectItem)e.Document).Document);
 
 			if(options.ModalDialog)
 				summary.Focus();
@@ -342,11 +342,11 @@ namespace StudioSpell
 					// The XML-type check comes first. Web pages, resx and xml are never treated as
 					// code files.
 					CheckerEngine.IsCodeFile = !isXMLType(nameParts[nameParts.Length-1]);
+					CheckerEngine.IsCodeFileVB = false;
 					if(CheckerEngine.IsCodeFile)
 					{
 						// Any extension that contains "vb", in any case, is treated as VB code
-						// rather than C-style code. IsCodeFileVB is set here but never reset, so
-						// it stays true for the files that come after.
+						// rather than C-style code.
 						if(nameParts[nameParts.Length-1].ToLower().IndexOf("vb") > -1)
 						{
 							CheckerEngine.IsCodeFile = false;
@@ -395,14 +395,14 @@ namespace StudioSpell
 		{
 			if(options.ShowSummary && summary!=null){
 				summary.Focus();
-				Thread refocuser = new Thread(new ThreadStart(Refocuser));
+				System.Threading.Thread refocuser = new System.Threading.Thread(new ThreadStart(Refocuser));
 				refocuser.Start();
 			}
 		}
 
 		private void Refocuser() {
 
-			Thread.Sleep(1000);
+			System.Threading.Thread.Sleep(1000);
 
 			try{
 				if(summary != null){
@@ -783,6 +783,7 @@ namespace StudioSpell
 								{
 									// do a pre-check, see if they'd like us to parse it
 									CheckerEngine.IsCodeFile = !isXMLType(nameParts[nameParts.Length-1]);
+									CheckerEngine.IsCodeFileVB = false;
 									if(CheckerEngine.IsCodeFile)
 									{
 										if(nameParts[nameParts.Length-1].ToLower().IndexOf("vb") > -1)
@@ -871,6 +872,7 @@ namespace StudioSpell
 
 				string[] nameParts = fileName.Split('.');
 				RSD.IsCodeFile = !isXMLType(nameParts[nameParts.Length-1]);
+				RSD.IsCodeFileVB = false;
 				if(RSD.IsCodeFile)
 				{
 					if(nameParts[nameParts.Length-1].ToLower().IndexOf("vb") > -1)
