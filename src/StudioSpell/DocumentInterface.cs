@@ -42,8 +42,9 @@ namespace StudioSpell
 		{
 			get
 			{
-				// Edit-point offsets start at 1, so 1 is taken off for a zero-based index.
-				return document.Selection.TopPoint.CreateEditPoint().AbsoluteCharOffset - 1;
+				// The length of the text before the selection, whose line breaks are CRLF pairs, is
+				// the index in Text that the setter takes.
+				return spep.GetText(document.Selection.TopPoint).Length;
 			}
 			// Converts a string index to an editor offset; each "\n" before it is subtracted
 			// because the editor counts a CRLF pair as one character. Example: index 10 after one
@@ -71,7 +72,7 @@ namespace StudioSpell
 		{
 			get
 			{
-				return document.Selection.BottomPoint.CreateEditPoint().AbsoluteCharOffset - SelectionStart - 1;
+				return document.Selection.BottomPoint.CreateEditPoint().AbsoluteCharOffset - document.Selection.TopPoint.CreateEditPoint().AbsoluteCharOffset;
 			}
 			set
 			{

@@ -90,7 +90,12 @@ namespace Zallavio.RapidSpell
 				if(Modal)
 					ShowDialog();
 				else
+				{
 					Show();
+					// The caller may move the caret once Check returns, so the word is selected
+					// again after that.
+					BeginInvoke(new MethodInvoker(selectBadWord));
+				}
 			}
 			return cancelled;
 		}
