@@ -96,15 +96,33 @@ namespace StudioSpell.Tests
                 s.Gone("RapidSpellDialog");
                 Session.Until("the summary to be focused again", () => s.On(() => f.ContainsFocus));
 
-                s.On(() =>
+                s.Click(f, "Options");
+                Form o = s.Wait("OptionsForm");
+                s.Set(o, "modalDialogCheckBox", true);
+                s.Press(o, "OK");
+                s.Closed(o);
+                s.Ide.Form.BeginInvoke(new MethodInvoker(() =>
                 {
                     ListBox list = (ListBox)Session.Find(f, "listBox1");
                     list.SelectedIndex = 1;
-                    return typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
-                });
-                s.Dialog("teh");
+                    typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+                }));
+                d = s.Dialog("teh");
+                Assert.True(s.On(() => d.Modal && d.Enabled));
                 Assert.Equal(s.Dir + "b.cs", s.On(() => s.Ide.ActiveDoc.FullName));
                 Session.Until("teh to be selected in the editor", () => s.Selected == "teh");
+                s.Press(d, "Ignore");
+                s.Gone("RapidSpellDialog");
+                Assert.True(s.On(() => f.Enabled && s.Ide.Form.Enabled));
+
+                s.Click(f, "Options");
+                o = s.Wait("OptionsForm");
+                s.Set(o, "modalDialogCheckBox", false);
+                s.Press(o, "OK");
+                s.Closed(o);
+                s.Press(f, "Open");
+                Assert.Same(d, s.Dialog("teh"));
+                Assert.True(s.On(() => !d.Modal && d.Enabled));
             }
         }
 
@@ -170,7 +188,17 @@ namespace StudioSpell.Tests
                 s.Gone("OptionsForm");
                 s.Press(d, "Cancel");
                 Session.Until("the command to end", () => s.Done);
+                Assert.True(s.On(() => s.Ide.Form.Enabled));
                 Assert.Equal("var s = \"world the cat the dog is fnord zork fnord qwzx wrold\";", s.Content);
+                Assert.False(s.Showing("FinishedDialog"));
+
+                // Closing the window cancels too, and the same dialog is kept for the next check.
+                s.Run();
+                Assert.Same(d, s.Dialog("qwzx"));
+                Assert.True(s.On(() => d.Enabled));
+                s.On(() => { d.Close(); return 0; });
+                Session.Until("the command to end", () => s.Done);
+                Assert.True(s.On(() => s.Ide.Form.Enabled && !d.IsDisposed));
                 Assert.False(s.Showing("FinishedDialog"));
             }
         }

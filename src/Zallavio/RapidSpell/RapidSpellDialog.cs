@@ -310,12 +310,15 @@ namespace Zallavio.RapidSpell
 		}
 
 		/// <summary>
-		/// Hides the dialog and reports the end of the check.
+		/// Hides the dialog and reports the end of the check. A modal dialog is ended by its
+		/// DialogResult, which closes it and so enables again the windows ShowDialog disabled.
 		/// </summary>
 		private void finish(bool cancel)
 		{
 			running = false;
 			cancelled = cancel;
+			if(base.Modal)
+				DialogResult = cancel ? DialogResult.Cancel : DialogResult.OK;
 			Hide();
 			if(ShowFinishedBoxAtEnd && !cancel)
 				MessageBox.Show("The spelling check is complete.");
@@ -324,17 +327,28 @@ namespace Zallavio.RapidSpell
 		}
 
 		/// <summary>
-		/// Closing the window cancels a running check; the dialog is hidden, not disposed.
+		/// Closing the window cancels a running check; the dialog is hidden, not disposed. Only a
+		/// modal dialog is let close, as ShowDialog then hides it.
 		/// </summary>
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
 			base.OnFormClosing(e);
 			if(e.CloseReason == CloseReason.UserClosing)
 			{
-				e.Cancel = true;
+				e.Cancel = !base.Modal;
 				if(running)
 					finish(true);
 			}
+		}
+
+		/// <summary>
+		/// ShowDialog disables every open form, this one too when it was shown before with Show.
+		/// </summary>
+		protected override void OnVisibleChanged(EventArgs e)
+		{
+			base.OnVisibleChanged(e);
+			if(Visible && base.Modal)
+				Enabled = true;
 		}
 
 		private void suggestionsList_SelectedIndexChanged(object sender, System.EventArgs e)
