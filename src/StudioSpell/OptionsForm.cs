@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Windows.Forms;
 
 namespace StudioSpell
@@ -292,12 +291,9 @@ namespace StudioSpell
 			options.IgnoreNonSenseStrings = ignoreNonSenseStringsCheckBox.Checked;
 			options.CheckOnlyAPIComments = checkOnlyAPICommentsCheckBox.Checked;
 			options.UserDictionaryPath = userDictionaryPathText.Text;
-			ArrayList extensions = new ArrayList();
-			foreach(string extension in fileExtensionsText.Text.Split(','))
-			{
-				extensions.Add(extension.Trim());
-			}
-			options.SetFileExtensions(extensions);
+			// Stored back through the list, so the extensions are trimmed as the options read them.
+			options.FileExtensions = fileExtensionsText.Text;
+			options.SetFileExtensions(options.GetFileExtensions());
 			cancelled = false;
 		}
 	}
