@@ -188,10 +188,15 @@ namespace StudioSpell.Tests
             Until(f.Name + " to be disposed", () => On(() => f.IsDisposed));
         }
 
-        /// <summary>The error summary's window.</summary>
+        /// <summary>Waits for the error summary's window.</summary>
         public Form SummaryForm
         {
-            get { return On(() => Application.OpenForms.Cast<Form>().First(x => Find(x, "listBox1") != null)); }
+            get
+            {
+                Form found = null;
+                Until("the summary window", () => (found = On(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => Find(x, "listBox1") != null))) != null);
+                return found;
+            }
         }
 
         /// <summary>The error summary once checked: its status text, then its list.</summary>
@@ -228,10 +233,16 @@ namespace StudioSpell.Tests
             On(() => value is bool ? (object)(((CheckBox)Find(f, name)).Checked = (bool)value) : Find(f, name).Text = (string)value);
         }
 
-        /// <summary>Clicks a button and returns when its handler has; not for buttons that open a modal dialog.</summary>
+        /// <summary>
+        /// Clicks a button and returns when its handler has, and when the click ends a modal form,
+        /// once its ShowDialog has returned; not for buttons that open a modal dialog.
+        /// </summary>
         public void Press(Form f, string button)
         {
-            On(() => { ((Button)Find(f, button)).PerformClick(); return 0; });
+            bool closed = false;
+            FormClosedEventHandler close = delegate { closed = true; };
+            On(() => { f.FormClosed += close; ((Button)Find(f, button)).PerformClick(); f.FormClosed -= close; return 0; });
+            Until(f.Name + "'s ShowDialog to return", () => !closed || !On(() => f.Modal));
         }
 
         /// <summary>Clicks a button later, for one that opens a modal dialog.</summary>
