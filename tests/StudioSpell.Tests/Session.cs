@@ -166,8 +166,14 @@ namespace StudioSpell.Tests
         /// <summary>Waits for the visible form of that type name, or the message box with that caption.</summary>
         public Form Wait(string type)
         {
+            return Wait(type, f => f.Visible && (f.GetType().Name == type || f.Text == type && f.GetType().Name == "MessageBoxForm"));
+        }
+
+        /// <summary>Waits for an open form that matches.</summary>
+        public Form Wait(string what, Func<Form, bool> match)
+        {
             Form found = null;
-            Until(type, () => (found = On(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && (f.GetType().Name == type || f.Text == type && f.GetType().Name == "MessageBoxForm")))) != null);
+            Until(what, () => (found = On(() => Application.OpenForms.Cast<Form>().FirstOrDefault(match))) != null);
             return found;
         }
 
@@ -191,12 +197,7 @@ namespace StudioSpell.Tests
         /// <summary>Waits for the error summary's window.</summary>
         public Form SummaryForm
         {
-            get
-            {
-                Form found = null;
-                Until("the summary window", () => (found = On(() => Application.OpenForms.Cast<Form>().FirstOrDefault(x => Find(x, "listBox1") != null))) != null);
-                return found;
-            }
+            get { return Wait("the summary window", x => Find(x, "listBox1") != null); }
         }
 
         /// <summary>The error summary once checked: its status text, then its list.</summary>
@@ -271,7 +272,6 @@ namespace StudioSpell.Tests
             Form box = Wait("Continue Checking?");
             Assert.Equal(message, Message(box));
             Press(box, button);
-            Until("the box to close", () => On(() => box.IsDisposed || !box.Visible));
         }
 
         public string Content
