@@ -68,7 +68,8 @@ namespace StudioSpell.Tests
                 Assert.Equal("Checking interrupted.", s.Text(f, "label1"));
                 Session.Feed(s.Dir + "a.htm", "<p>tekst</p>");
                 Session.Until("a.htm to be read", () => s.On(() => ((ProgressBar)Session.Find(f, "progressBar1")).Value) > 4);
-                System.Threading.Thread.Sleep(500);
+                System.Threading.Thread worker = (System.Threading.Thread)typeof(Connect).GetField("summaryCreatorThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.Ide.Connect);
+                Session.Until("the stopped check to end", () => !worker.IsAlive);
                 Assert.Equal(new[] { "Checking interrupted." }, s.Summary());
 
                 s.Press(f, "Refresh");
