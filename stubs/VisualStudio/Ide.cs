@@ -120,8 +120,7 @@ namespace VisualStudio
 
 		private int viewIndex(Doc doc, int offset)
 		{
-			string before = doc.Content.Substring(0, Math.Max(0, Math.Min(offset - 1, doc.Content.Length)));
-			return before.Length + before.Split('\n').Length - 1;
+			return doc.Get(1, offset).Length;
 		}
 
 		public Doc ActiveDocument { get { return ActiveDoc; } }
