@@ -219,16 +219,16 @@ namespace StudioSpell
 		}
 
 		/// <summary>
-		/// Each refresh starts a new table and a new worker thread. It does not wait for an earlier
-		/// worker to stop.
+		/// Each refresh starts a new worker thread. An earlier worker still running is told to stop,
+		/// and the new one waits for it to end before it starts a new table.
 		/// </summary>
 		private void OnSummaryRefresh(object s, EventArgs e){
-			documentErrors = new Hashtable();
-			summaryClosed = false;
-			summaryCreatorThread = new System.Threading.Thread(new System.Threading.ThreadStart(CreateSummary));
+			System.Threading.Thread previous = summaryCreatorThread;
+			summaryClosed = true;
+			summaryCreatorThread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(CreateSummary));
 			summary.ShowCheckingMessage();
 			
-			summaryCreatorThread.Start();
+			summaryCreatorThread.Start(previous);
 		}
 
 
@@ -265,12 +265,16 @@ namespace StudioSpell
 		}
 
 		/// <summary>
-		/// Runs on its own thread, started by OnSummaryRefresh. It fills documentErrors for every
-		/// checkable project item and then hands the table to the tool window through Invoke. The
-		/// window must only be touched through Invoke from here.
+		/// Runs on its own thread, started by OnSummaryRefresh, once the previous worker has ended.
+		/// It fills documentErrors for every checkable project item and then hands the table to the
+		/// tool window through Invoke. The window must only be touched through Invoke from here.
 		/// </summary>
-		private void CreateSummary()
+		private void CreateSummary(object previous)
 		{
+			if(previous != null)
+				((System.Threading.Thread)previous).Join();
+			documentErrors = new Hashtable();
+			summaryClosed = false;
 			try{
 				progress.Value = 1;
 				

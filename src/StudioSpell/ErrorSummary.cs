@@ -70,13 +70,15 @@ namespace StudioSpell
 		public Progress progress;
 
 		/// <summary>
-		/// Clears old results and starts a background thread that polls progress until SetErrors
-		/// clears waitingForErrors.
+		/// Clears old results, disables Open and the list, and starts a background thread that
+		/// polls progress until SetErrors clears waitingForErrors.
 		/// </summary>
 		public void ShowCheckingMessage()
 		{
 			label1.Text = "Checking project items...";
 			listBox1.Items.Clear();
+			listBox1.Enabled = false;
+			openButton.Enabled = false;
 			waitingForErrors = true;
 			progressUpdaterThread = new System.Threading.Thread(new System.Threading.ThreadStart(progressUpdater));
 			progressUpdaterThread.Start();
@@ -354,8 +356,8 @@ namespace StudioSpell
 		}
 
 		/// <summary>
-		/// Assumes an item is selected; with no selection the cast gives null and reading doc
-		/// throws.
+		/// Assumes an item is selected. Open and the list are enabled only after SetErrors has
+		/// selected the first entry, and ShowCheckingMessage disables them again.
 		/// </summary>
 		protected void OnCheckDocumentClicked()
 		{

@@ -52,8 +52,14 @@ namespace StudioSpell
                     xdoc.XmlResolver = null;
                     XmlTextReader textRead = new XmlTextReader(projectDir + "StudioSpellSettings.xml");
                     textRead.XmlResolver = null;
-                    xdoc.Load(textRead);
-                    textRead.Close();
+                    try
+                    {
+                        xdoc.Load(textRead);
+                    }
+                    finally
+                    {
+                        textRead.Close();
+                    }
                     // Every element must exist. A missing one makes SelectSingleNode return null,
                     // and the load falls back to the defaults. ToUpper makes the match
                     // case-insensitive, so "True" written by Save reads back as true and any other
@@ -104,6 +110,8 @@ namespace StudioSpell
                     CheckOnlyAPIComments = ((string)sk3.GetValue("CheckOnlyAPIComments")).ToUpper() == "TRUE";
                     IgnoreNonSenseStrings = ((string)sk3.GetValue("IgnoreNonSenseStrings")).ToUpper() == "TRUE";
                     sk3.Close();
+                    sk2.Close();
+                    sk1.Close();
                 }
             }
             catch (Exception)
@@ -169,6 +177,8 @@ namespace StudioSpell
                 sk3.SetValue("IgnoreNonSenseStrings", IgnoreNonSenseStrings);
                 sk3.SetValue("CheckOnlyAPIComments", CheckOnlyAPIComments);
                 sk3.Close();
+                sk2.Close();
+                sk1.Close();
 
                 // Load prefers the file, so it is removed to make the registry values take effect
                 // next time.
@@ -182,26 +192,32 @@ namespace StudioSpell
                 // This overwrites the file. Element names must match those Load selects under
                 // Settings. UserDictionaryPath and FileExtensions must not be null.
                 XmlWriter xr = new XmlTextWriter(projectDir+ "StudioSpellSettings.xml", Encoding.GetEncoding("UTF-8"));
-                xr.WriteStartDocument(true);
-                xr.WriteStartElement("Settings");
-                xr.WriteElementString("ShowSummary", "", ShowSummary.ToString());
-                xr.WriteElementString("ModalDialog", "", ModalDialog.ToString());
-                xr.WriteElementString("PreCheckDocument", "", PreCheckDocument.ToString());
-                xr.WriteElementString("CycleDocs", "", CycleDocs.ToString());
-                xr.WriteElementString("StoreUserDictionaryInProject", "", StoreUserDictionaryInProject.ToString());
-                xr.WriteElementString("UserDictionaryPath", "", UserDictionaryPath.ToString());
-                xr.WriteElementString("FileExtensions", "", FileExtensions.ToString());
-                xr.WriteElementString("StoreIgnoreAlls", "", StoreIgnoreAlls.ToString());
-                xr.WriteElementString("IgnoreWordsWithDigits", "", IgnoreWordsWithDigits.ToString());
-                xr.WriteElementString("IgnoreURLs", "", IgnoreURLs.ToString());
-                xr.WriteElementString("IgnoreCapitalized", "", IgnoreCapitalized.ToString());
-                xr.WriteElementString("AllowMixedCase", "", AllowMixedCase.ToString());
-                xr.WriteElementString("WarnDuplicates", "", WarnDuplicates.ToString());
-                xr.WriteElementString("IgnoreNonSenseStrings", "", IgnoreNonSenseStrings.ToString());
-                xr.WriteElementString("CheckOnlyAPIComments", "", CheckOnlyAPIComments.ToString());
-                xr.WriteEndElement();
-                xr.WriteEndDocument();
-                xr.Close();
+                try
+                {
+                    xr.WriteStartDocument(true);
+                    xr.WriteStartElement("Settings");
+                    xr.WriteElementString("ShowSummary", "", ShowSummary.ToString());
+                    xr.WriteElementString("ModalDialog", "", ModalDialog.ToString());
+                    xr.WriteElementString("PreCheckDocument", "", PreCheckDocument.ToString());
+                    xr.WriteElementString("CycleDocs", "", CycleDocs.ToString());
+                    xr.WriteElementString("StoreUserDictionaryInProject", "", StoreUserDictionaryInProject.ToString());
+                    xr.WriteElementString("UserDictionaryPath", "", UserDictionaryPath.ToString());
+                    xr.WriteElementString("FileExtensions", "", FileExtensions.ToString());
+                    xr.WriteElementString("StoreIgnoreAlls", "", StoreIgnoreAlls.ToString());
+                    xr.WriteElementString("IgnoreWordsWithDigits", "", IgnoreWordsWithDigits.ToString());
+                    xr.WriteElementString("IgnoreURLs", "", IgnoreURLs.ToString());
+                    xr.WriteElementString("IgnoreCapitalized", "", IgnoreCapitalized.ToString());
+                    xr.WriteElementString("AllowMixedCase", "", AllowMixedCase.ToString());
+                    xr.WriteElementString("WarnDuplicates", "", WarnDuplicates.ToString());
+                    xr.WriteElementString("IgnoreNonSenseStrings", "", IgnoreNonSenseStrings.ToString());
+                    xr.WriteElementString("CheckOnlyAPIComments", "", CheckOnlyAPIComments.ToString());
+                    xr.WriteEndElement();
+                    xr.WriteEndDocument();
+                }
+                finally
+                {
+                    xr.Close();
+                }
             }
 		}
 

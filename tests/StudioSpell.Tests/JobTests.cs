@@ -72,10 +72,23 @@ namespace StudioSpell.Tests
                 Session.Until("the stopped check to end", () => !worker.IsAlive);
                 Assert.Equal(new[] { "Checking interrupted." }, s.Summary());
 
+                string[] all = { Found, "a.htm : tekst", "b.cs : gud, wurd", "c.htm : helo, pagge",
+                    "f.cs : " + string.Join(", ", many.Split(' ').Take(20)) + " ..." };
                 s.Press(f, "Refresh");
                 Session.Feed(s.Dir + "a.htm", "<p>tekst</p>");
-                Assert.Equal(new[] { Found, "a.htm : tekst", "b.cs : gud, wurd", "c.htm : helo, pagge",
-                    "f.cs : " + string.Join(", ", many.Split(' ').Take(20)) + " ..." }, s.Summary());
+                Assert.Equal(all, s.Summary());
+
+                // Open waits for the next results; a refresh during a check stops that check and
+                // then checks afresh.
+                s.Press(f, "Refresh");
+                Assert.False(s.On(() => Session.Find(f, "Open").Enabled || Session.Find(f, "listBox1").Enabled));
+                Session.Until("progress while a.htm is read", () => s.On(() => ((ProgressBar)Session.Find(f, "progressBar1")).Value) == 4);
+                worker = (System.Threading.Thread)typeof(Connect).GetField("summaryCreatorThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.Ide.Connect);
+                s.Press(f, "Refresh");
+                Session.Feed(s.Dir + "a.htm", "<p>tekst</p>");
+                Session.Until("the stopped check to end", () => !worker.IsAlive);
+                Session.Feed(s.Dir + "a.htm", "<p>tekst</p>");
+                Assert.Equal(all, s.Summary());
             }
         }
 
@@ -128,7 +141,7 @@ namespace StudioSpell.Tests
         }
 
         /// <summary>
-        /// d.vb is pre-checked before e.xml: its VB rules must not carry over to e.xml.
+        /// d.vb is pre-checked and checked before e.xml: its VB rules must not carry over to e.xml.
         /// </summary>
         [Fact]
         public void DialogModeChecksTheActiveFileThenOffersTheOthers()
@@ -153,8 +166,10 @@ namespace StudioSpell.Tests
                 s.Run();
                 s.Press(s.Dialog("teh"), "Ignore");
                 s.Answer("Spell check: a.cs? It has errors.", "No");
-                s.Answer("Spell check: d.vb? It has errors.", "No");
-                s.Answer("Spell check: e.xml? It has errors.", "Cancel");
+                s.Answer("Spell check: d.vb? It has errors.", "Yes");
+                s.Press(s.Dialog("blarg"), "Ignore");
+                s.Answer("Spell check: e.xml? It has errors.", "Yes");
+                s.Press(s.Dialog("wrold"), "Cancel");
                 Session.Until("the command to end", () => s.Done);
                 Assert.False(s.Showing("FinishedDialog"));
             }
