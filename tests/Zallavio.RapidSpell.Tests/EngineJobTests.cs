@@ -41,6 +41,9 @@ namespace Zallavio.RapidSpell.Tests
             Assert.Equal(new object[] { "and", 38, 41, BadWord.REASON_DUPLICATE }, new object[] { third.Word, third.StartPosition, third.EndPosition, third.Reason });
             Assert.True(c.LookUp("sentence"));
             Assert.False(c.LookUp("sentance"));
+
+            c.Check(Text, 14);
+            Assert.Equal("speling", c.NextBadWord().Word);
         }
 
         [Theory]
@@ -71,6 +74,8 @@ namespace Zallavio.RapidSpell.Tests
         public void CorrectTheTextAndAddToUserDictionary()
         {
             RapidSpellChecker c = new RapidSpellChecker();
+            // Stored Ignore Alls need a user dictionary only once one is set.
+            c.StoreIgnoreAlls = true;
             ArrayList changes = new ArrayList();
             c.ChangeWord += (s, e) => changes.Add(e.OldWord + ">" + e.NewWord + "@" + e.Index);
             c.Check("A speling test with Zallavio, and speling agian.");
@@ -107,7 +112,14 @@ namespace Zallavio.RapidSpell.Tests
             if (asStream)
                 c.SetDictFileStream(new MemoryStream(CompiledDictionary()));
             else
+            {
+                // Phonetic codes made from the built-in list must not outlive it.
+                c.SetSuggestionsMethod(RapidSpellChecker.PHONETIC_SUGGESTIONS);
+                c.FindSuggestions("wrold");
                 c.DictFilePath = dictPath;
+                Assert.Equal("zallavio", c.FindSuggestions("zallavoi")[0]);
+                c.SetSuggestionsMethod(RapidSpellChecker.HASHING_SUGGESTIONS);
+            }
             File.Delete(dictPath);
 
             Assert.True(c.LookUp("zallavio"));
@@ -131,6 +143,13 @@ namespace Zallavio.RapidSpell.Tests
             Assert.True(sharer.LookUp("zallavio"));
             Assert.False(sharer.LookUp("word"));
             Assert.True(new RapidSpellChecker().LookUp("word"));
+
+            // A sharer that loads another dictionary leaves the shared list as it is.
+            string dictPath = Path.GetTempFileName();
+            File.WriteAllBytes(dictPath, CompiledDictionary());
+            sharer.DictFilePath = dictPath;
+            File.Delete(dictPath);
+            Assert.True(owner.LookUp("zallavio"));
             GC.KeepAlive(owner);
         }
 

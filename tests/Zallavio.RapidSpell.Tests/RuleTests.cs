@@ -107,8 +107,8 @@ namespace Zallavio.RapidSpell.Tests
         {
             RapidSpellChecker c = new RapidSpellChecker();
             c.IsCodeFile = true;
-            Assert.Equal(new object[] { "Documnt", "Helo", "wrold" }, BadWords(c,
-                "// a mispeled comment\n/// <summary>Documnt it</summary>\nstring s = \"Helo\\nwrold \\\"quoted\\\"\"; int badnaem = 0;"));
+            Assert.Equal(new object[] { "Documnt", "Helo", "wrold", "Verbatum" }, BadWords(c,
+                "// a mispeled comment\n/// <summary>Documnt \"it\" or \"so\"</summary>\nstring s = \"Helo\\nwrold \\\"quoted\\\"\"; int badnaem = 0; s = @\"Verbatum\";"));
         }
 
         [Fact]
@@ -169,6 +169,9 @@ namespace Zallavio.RapidSpell.Tests
             Assert.Equal(new object[] { "bluehouse", "redcathouse", "bluehxuse" }, BadWords(c, text));
             c.CheckCompoundWords = true;
             Assert.Equal(new object[] { "bluehxuse" }, BadWords(c, text));
+            // German capitalises the rest of a split; a known word leaves no rest.
+            c.LanguageParser = LanguageType.GERMAN;
+            Assert.Equal("house", c.FindSuggestions("house")[0]);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace Zallavio.RapidSpell
         }
         private static ArrayList sharedMainDictionary = null;
         private static ArrayList sharedReverseDictionary = null;
+        private static object sharedDictionaryLock = new object();
         private UserDictionary _userDictionary = null;
         private Stream dictFileStream = null;
         public event ChangeWordEventHandler ChangeWord
@@ -186,8 +187,8 @@ namespace Zallavio.RapidSpell
         public string DictFilePath
         {
             // Assigning a new path reloads the lexicon at once. An empty or null path falls back
-            // to the built-in word list. The reverse list is dropped so that it is rebuilt from
-            // the new source.
+            // to the built-in word list. The reverse and phonetic lists are dropped so that they
+            // are rebuilt from the new source.
             set
             {
                 if (dictFilePath != value)
@@ -204,6 +205,7 @@ namespace Zallavio.RapidSpell
                             dictFile = null;
                         }
                         reverseSortedDictionary = null;
+                        mainDicListPhonetic = null;
                         dictionaryIsLoaded = false;
                         LoadLexicon();
                     }
@@ -325,14 +327,14 @@ namespace Zallavio.RapidSpell
 		/// </summary>
         private void LoadLexicon()
 		{
-			lock(this)
+			lock(shareDictionary ? sharedDictionaryLock : this)
 			{
 				if (dictionaryIsLoaded)
 				{
 					return;
 				}
               
-				mainDictionary.Clear();
+				mainDictionary = new ArrayList(100000);
 				badWordList.Clear();
               
 				if (dictFile == null)
@@ -383,7 +385,7 @@ namespace Zallavio.RapidSpell
         /// </summary>
 		private void LoadReverseList()
 		{
-			lock(this)
+			lock(shareDictionary ? sharedDictionaryLock : this)
 			{
 				if (reverseSortedDictionary == null)
 				{
@@ -545,14 +547,14 @@ namespace Zallavio.RapidSpell
         {
             if (newWord==null)
                 throw new ArgumentNullException("Null String passed to changeBadWord() - ensure newWord parameter is not null");
+            // A current bad word must exist: NextBadWord must have been called and must not have
+            // returned null.
+            if (CurrentBadWord == null || CurrentBadWord.StartPosition==-1 || CurrentBadWord.EndPosition==-1)
+                throw new NoCurrentBadWordException("No word currently selected, use nextBadWord() first.");
             if (z !=null)
             {
                 z(this, new ChangeWordEventArgs(theText.ToString().Substring(CurrentBadWord.StartPosition, CurrentBadWord.EndPosition - CurrentBadWord.StartPosition), newWord, CurrentBadWord.StartPosition));
             }
-            // A current bad word must exist: NextBadWord must have been called and must not have
-            // returned null.
-            if (CurrentBadWord.StartPosition==-1 || CurrentBadWord.EndPosition==-1)
-                throw new NoCurrentBadWordException("No word currently selected, use nextBadWord() first.");
 			theText.Remove(CurrentBadWord.StartPosition, CurrentBadWord.EndPosition - CurrentBadWord.StartPosition);
             theText.Insert(CurrentBadWord.StartPosition, newWord);
             // The boundaries are rebuilt because the text length may have changed. wordEnd is set
@@ -638,10 +640,10 @@ namespace Zallavio.RapidSpell
             if (text == null)
                  throw new ArgumentNullException("Null String passed to check() - ensure text parameter is not null.");
             LoadLexicon();  // so it's all ready for when we ned it
-            if (previousStoreIgnoreAlls != StoreIgnoreAlls)
+            if (previousStoreIgnoreAlls != StoreIgnoreAlls && userDictionary != null)
             {
-                // This assumes a user dictionary is set whenever StoreIgnoreAlls differs from its
-                // last read value.
+                // Without a user dictionary there is nothing to read again; SetUserDictionary
+                // reads one with the setting of the time.
                 userDictionary.ReadAll(userDicList, StoreIgnoreAlls);
                 previousStoreIgnoreAlls = StoreIgnoreAlls;
             }
@@ -683,6 +685,7 @@ namespace Zallavio.RapidSpell
                 wordIterator.SetText(text);
             }
             PreCheck();
+            SetPosition(startPosition);
         }
 
         /// <summary>
@@ -705,7 +708,7 @@ namespace Zallavio.RapidSpell
             ArrayList toReturn;
             lock(this)
             {
-                if (CurrentBadWord.StartPosition==-1 || CurrentBadWord.EndPosition==-1)
+                if (CurrentBadWord == null || CurrentBadWord.StartPosition==-1 || CurrentBadWord.EndPosition==-1)
                     throw new NoCurrentBadWordException("No word currently selected, use nextBadWord() first.");
                 toReturn = FindSuggestions(theText.ToString().Substring(CurrentBadWord.StartPosition, CurrentBadWord.EndPosition - CurrentBadWord.StartPosition));
             }
@@ -987,7 +990,7 @@ namespace Zallavio.RapidSpell
                 if (LookUpMainDictionary(text.Substring(0,i)) || LookUpUserDictionary(text.Substring(0,i)))
                 {
                     subword = text.Substring(i);
-                    if (LanguageParser == LanguageType.GERMAN)
+                    if (LanguageParser == LanguageType.GERMAN && subword.Length > 0)
                     {
                         // German remainders are looked up with a capital first letter, so a noun
                         // inside a compound is matched in its dictionary form.

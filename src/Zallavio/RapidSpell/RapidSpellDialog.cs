@@ -299,7 +299,6 @@ namespace Zallavio.RapidSpell
 				component.SelectionLength = badWord.EndPosition - badWord.StartPosition + 1;
 				component.SelectedText = "";
 				checker.Check(component.Text, badWord.StartPosition - 1);
-				checker.SetPosition(badWord.StartPosition - 1);
 			}
 			else
 			{

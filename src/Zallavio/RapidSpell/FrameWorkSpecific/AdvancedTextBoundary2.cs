@@ -83,14 +83,14 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                                 {
                                     return Following(j + 1);
                                 }
-                                // Otherwise the boundary is j + 1, the '>' of "%>".
+                                // Otherwise the boundary is j + 2, just past the '>' of "%>".
                                 if (j < theText.Length)
-                                    return j + 1;
+                                    return j + 2;
                                 else
                                     return j;
                             }
                             if (j < theText.Length)
-                                return j + 1;
+                                return j + 2;
                             else
                                 return j;
                         }

@@ -129,8 +129,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
 
             if (hasDot)
             {
-                // A run with a '.' but no '@' is rescanned forward to its end and then back again.
-                return precedingEmailSpaceBreak(followingEmailSpaceBreak(n)); // contains only "." and no "@", so it is not to be considered as an email.
+                return iterator.Preceding(i); // contains only "." and no "@", so it is not to be considered as an email.
             }
 
             return iterator.Preceding(i);

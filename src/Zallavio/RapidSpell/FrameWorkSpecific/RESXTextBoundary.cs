@@ -21,15 +21,15 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
 
 		
 		/// <summary>
-		/// With IgnoreAllButData set, the search jumps ahead to the next "&lt;data" tag, so text
-		/// outside data elements is skipped. Past the last data element it returns the text length,
-		/// which ends the walk.
+		/// With IgnoreAllButData set, an offset outside data elements jumps ahead to the next
+		/// "&lt;data" tag, so text outside data elements is skipped. Past the last data element it
+		/// returns the text length, which ends the walk.
 		/// </summary>
 		public override int Following(int offset) {
 			if(ignoreAllButData){
 				//look to see if there are any more data tags
 				int nextDataTag = theText.IndexOf("<data", offset);
-				if(nextDataTag >= 0)	return base.Following(nextDataTag); //set to next upcoming data tag
+				if(nextDataTag >= 0 && !isInsideDataTags(offset))	return base.Following(nextDataTag); //set to next upcoming data tag
 				if(isInsideDataTags(offset)) return base.Following(offset); //continue with this one
 				return theText.Length; //no results to find
 			}

@@ -381,8 +381,8 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
             bool foundInsert = false;
             int ignoreXML = 0;
             int newIgnoreXML = 0;
-            // Overlapping or touching ranges widen to their union. For example, existing [10,20)
-            // and incoming [20,25) give [10,25).
+            // Overlapping or touching ranges widen to their union, which takes the place of the
+            // regions it covers. For example, existing [10,20) and incoming [20,25) give [10,25).
             foreach (int[] range in regions.Regions)
             {
                 matchedIndex = -1;
@@ -410,6 +410,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                             iCurrentEnd = iEnd;
 
                         matchedIndex = i;
+                        Regions.RemoveAt(i--);
                     }
                     else if (iCurrentStart >= iStart && iCurrentEnd <= iEnd)
                     {
@@ -418,6 +419,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                         iCurrentEnd = iEnd;
                         newIgnoreXML = ignoreXML;
                         matchedIndex = i;
+                        Regions.RemoveAt(i--);
                     }
 
                     // Without a match, the range goes before the first region starting after it,
@@ -479,7 +481,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                         RegexOptions.IgnoreCase);
                 else
                     rU = new Regex(@"(?:(?<!@)\""(.*?(?<!\\))\"")" +
-                        @"|(?:@\"".*?\"")",
+                        @"|(?:@\""(?<1>.*?)\"")",
                         RegexOptions.IgnoreCase);
 
 
