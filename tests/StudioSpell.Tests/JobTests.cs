@@ -63,12 +63,14 @@ namespace StudioSpell.Tests
                 File.Delete(s.Dir + "d.cs");
                 s.Run();
                 Form f = s.SummaryForm;
-                Session.Until("progress while a.htm is read", () => s.On(() => ((ProgressBar)Session.Find(f, "progressBar1")).Value) == 4);
+                Func<int> progress = () => s.On(() => ((ProgressBar)Session.Find(f, "progressBar1")).Value);
+                Func<System.Threading.Thread> summaryWorker = () => (System.Threading.Thread)typeof(Connect).GetField("summaryCreatorThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.Ide.Connect);
+                Session.Until("progress while a.htm is read", () => progress() == 4);
                 s.Press(f, "Stop");
                 Assert.Equal("Checking interrupted.", s.Text(f, "label1"));
                 Session.Feed(s.Dir + "a.htm", "<p>tekst</p>");
-                Session.Until("a.htm to be read", () => s.On(() => ((ProgressBar)Session.Find(f, "progressBar1")).Value) > 4);
-                System.Threading.Thread worker = (System.Threading.Thread)typeof(Connect).GetField("summaryCreatorThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.Ide.Connect);
+                Session.Until("a.htm to be read", () => progress() > 4);
+                System.Threading.Thread worker = summaryWorker();
                 Session.Until("the stopped check to end", () => !worker.IsAlive);
                 Assert.Equal(new[] { "Checking interrupted." }, s.Summary());
 
@@ -82,8 +84,8 @@ namespace StudioSpell.Tests
                 // then checks afresh.
                 s.Press(f, "Refresh");
                 Assert.False(s.On(() => Session.Find(f, "Open").Enabled || Session.Find(f, "listBox1").Enabled));
-                Session.Until("progress while a.htm is read", () => s.On(() => ((ProgressBar)Session.Find(f, "progressBar1")).Value) == 4);
-                worker = (System.Threading.Thread)typeof(Connect).GetField("summaryCreatorThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s.Ide.Connect);
+                Session.Until("progress while a.htm is read", () => progress() == 4);
+                worker = summaryWorker();
                 s.Press(f, "Refresh");
                 Session.Feed(s.Dir + "a.htm", "<p>tekst</p>");
                 Session.Until("the stopped check to end", () => !worker.IsAlive);

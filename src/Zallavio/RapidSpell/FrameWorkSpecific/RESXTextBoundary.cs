@@ -29,8 +29,8 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
 			if(ignoreAllButData){
 				//look to see if there are any more data tags
 				int nextDataTag = theText.IndexOf("<data", offset);
-				if(nextDataTag >= 0 && !isInsideDataTags(offset))	return base.Following(nextDataTag); //set to next upcoming data tag
 				if(isInsideDataTags(offset)) return base.Following(offset); //continue with this one
+				if(nextDataTag >= 0)	return base.Following(nextDataTag); //set to next upcoming data tag
 				return theText.Length; //no results to find
 			}
 			return base.Following(offset);
