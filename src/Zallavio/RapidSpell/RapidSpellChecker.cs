@@ -17,7 +17,7 @@ namespace Zallavio.RapidSpell
 	public class RapidSpellChecker : ICheckerEngine
 	{
         public delegate void ChangeWordEventHandler(object sender, ChangeWordEventArgs e);
-        ChangeWordEventHandler z;
+        ChangeWordEventHandler changeWord;
         /// <summary>
         /// Use this property to advise the RapidSpellChecker that you would like it to share
         /// its dictionaries with other instances of RapidSpellChecker. This dramatically
@@ -43,12 +43,12 @@ namespace Zallavio.RapidSpell
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                z = (ChangeWordEventHandler)Delegate.Combine(z, value);
+                changeWord = (ChangeWordEventHandler)Delegate.Combine(changeWord, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                z = (ChangeWordEventHandler)Delegate.Remove(z, value);
+                changeWord = (ChangeWordEventHandler)Delegate.Remove(changeWord, value);
             }
         }
         internal class InvariantComparer : IComparer
@@ -551,9 +551,9 @@ namespace Zallavio.RapidSpell
             // returned null.
             if (CurrentBadWord == null || CurrentBadWord.StartPosition==-1 || CurrentBadWord.EndPosition==-1)
                 throw new NoCurrentBadWordException("No word currently selected, use nextBadWord() first.");
-            if (z !=null)
+            if (changeWord != null)
             {
-                z(this, new ChangeWordEventArgs(theText.ToString().Substring(CurrentBadWord.StartPosition, CurrentBadWord.EndPosition - CurrentBadWord.StartPosition), newWord, CurrentBadWord.StartPosition));
+                changeWord(this, new ChangeWordEventArgs(theText.ToString().Substring(CurrentBadWord.StartPosition, CurrentBadWord.EndPosition - CurrentBadWord.StartPosition), newWord, CurrentBadWord.StartPosition));
             }
 			theText.Remove(CurrentBadWord.StartPosition, CurrentBadWord.EndPosition - CurrentBadWord.StartPosition);
             theText.Insert(CurrentBadWord.StartPosition, newWord);

@@ -97,22 +97,22 @@ namespace Zallavio.RapidSpell
             tbb.ScrollToCaret();
         }
 
-        private EventHandler o;
+        private EventHandler gotFocus;
         public event EventHandler GotFocus
         {
             // Synchronized locks the proxy instance, so concurrent add and remove calls cannot
             // lose a handler.
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            add { o += value; }
+            add { gotFocus += value; }
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-            remove { o -= value; }
+            remove { gotFocus -= value; }
         }
 
         public void FocusPiper(object sndr, EventArgs args)
         {
             // With no handler attached, the focus event is dropped.
-            if (o != null)
-                o(this, args);
+            if (gotFocus != null)
+                gotFocus(this, args);
         }
     }
 }
