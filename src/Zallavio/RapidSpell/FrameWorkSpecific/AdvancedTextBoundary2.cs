@@ -64,14 +64,14 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
             if (IgnoreXML)
             {
                 int j;
-                int javaEnd = base.Following(offset);
-                int javaStart;
+                int baseEnd = base.Following(offset);
+                int markupStart;
 
-                // The search covers [offset, javaEnd). A base boundary before offset would make
+                // The search covers [offset, baseEnd). A base boundary before offset would make
                 // the count negative, and IndexOf would throw.
-                if ((javaStart = theText.IndexOf("<%", offset, javaEnd - offset)) > -1)
+                if ((markupStart = theText.IndexOf("<%", offset, baseEnd - offset)) > -1)
                 {//Check if inside <%%>
-                    if ((j = theText.IndexOf("%>", javaStart)) > -1)
+                    if ((j = theText.IndexOf("%>", markupStart)) > -1)
                     {
                         if (isAtNonWhiteSpace(offset))
                         {
@@ -79,7 +79,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                             {
                                 // A block holding one of the listed formatting markers is read as
                                 // part of the word, so scanning resumes right after it.
-                                if (theText.ToLower().IndexOf("font", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("strong", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("basefont", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<big>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</big>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<small>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</small>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<tt>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</tt>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<em>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</em>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<pre>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</pre>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<b>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</b>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<s>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</s>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<i>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</i>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<u>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</u>", javaStart, j - javaStart) > -1)
+                                if (theText.ToLower().IndexOf("font", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("strong", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("basefont", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<big>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</big>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<small>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</small>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<tt>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</tt>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<em>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</em>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<pre>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</pre>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<b>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</b>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<s>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</s>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<i>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</i>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<u>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</u>", markupStart, j - markupStart) > -1)
                                 {
                                     return Following(j + 1);
                                 }
@@ -102,21 +102,21 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                         }
                     }
                     else
-                        return javaEnd;
+                        return baseEnd;
                 }
                 else
                 {
                     // Tags follow the same rules, but their end comes from findPosOfCloser, so a
                     // '>' closing a nested '<' does not end the tag early.
-                    if ((javaStart = theText.IndexOf('<', offset, javaEnd - offset)) > -1)
+                    if ((markupStart = theText.IndexOf('<', offset, baseEnd - offset)) > -1)
                     {//Check if inside <>
-                        if ((j = findPosOfCloser(javaStart))>-1)
+                        if ((j = findPosOfCloser(markupStart))>-1)
                         {
                             if (isAtNonWhiteSpace(offset))
                             {
                                 if (j < theText.Length - 1 && isAtNonWhiteSpace(j + 1))
                                 {
-                                    if (theText.ToLower().IndexOf("font", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("strong", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("basefont", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<big>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</big>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<small>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</small>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<tt>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</tt>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<em>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</em>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<pre>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</pre>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<b>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</b>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<s>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</s>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<i>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</i>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("<u>", javaStart, j - javaStart) > -1 || theText.ToLower().IndexOf("</u>", javaStart, j - javaStart) > -1)
+                                    if (theText.ToLower().IndexOf("font", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("strong", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("basefont", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<big>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</big>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<small>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</small>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<tt>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</tt>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<em>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</em>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<pre>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</pre>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<b>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</b>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<s>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</s>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<i>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</i>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("<u>", markupStart, j - markupStart) > -1 || theText.ToLower().IndexOf("</u>", markupStart, j - markupStart) > -1)
                                     {
                                         return Following(j + 1);
                                     }
@@ -137,21 +137,21 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                             }
                         }
                         else
-                            return javaEnd;
+                            return baseEnd;
                     }
                     else
                     {
                         // For an entity that holds "amp" and has text right after its ';', the
                         // scan continues past it, so "R&amp;D" is not split at the entity.
-                        if ((javaStart = theText.IndexOf('&', offset, javaEnd - offset)) > -1)
+                        if ((markupStart = theText.IndexOf('&', offset, baseEnd - offset)) > -1)
                         {
-                            if ((j = theText.IndexOf(';', javaStart)) > -1)
+                            if ((j = theText.IndexOf(';', markupStart)) > -1)
                             {
                                 if (isAtNonWhiteSpace(offset))
                                 {
                                     if (j < theText.Length - 1 && isAtNonWhiteSpace(j + 1))
                                     {
-                                        if (theText.ToLower().IndexOf("amp", javaStart, j - javaStart) > -1)
+                                        if (theText.ToLower().IndexOf("amp", markupStart, j - markupStart) > -1)
                                         {
                                             return Following(j + 1);
                                         }
@@ -171,20 +171,20 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                                 }
                             }
                             else
-                                return javaEnd;
+                                return baseEnd;
                         }
                         else
                         {
                             // No markup lies inside the base word here, but a tag may start
                             // exactly at its end.
-                            if (javaEnd < theText.Length && isAtNonWhiteSpace(offset))
+                            if (baseEnd < theText.Length && isAtNonWhiteSpace(offset))
                             { //This is to handle html or xml directly abutted work boundaries e.g. one word and [TAG] word two
 
-                                if (theText[javaEnd] == '<')
+                                if (theText[baseEnd] == '<')
                                 {
-                                    javaStart = javaEnd;
-                                    if (javaStart > -1)
-                                        j = theText.IndexOf('>', javaStart);
+                                    markupStart = baseEnd;
+                                    if (markupStart > -1)
+                                        j = theText.IndexOf('>', markupStart);
                                     else
                                         j = -1;
 
@@ -194,15 +194,15 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                                         // ends the word before the tag.
                                         if (j >= theText.Length - 1 || !isAtNonWhiteSpace(j + 1))
                                         {
-                                            return javaEnd;
+                                            return baseEnd;
                                         }
                                     }
 
-                                    if (javaStart > -1 && j > -1)
+                                    if (markupStart > -1 && j > -1)
                                     {
                                         // These ranges include the '>' at j, unlike the checks
                                         // above.
-                                        if (theText.ToLower().IndexOf("font", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("strong", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("basefont", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<big>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</big>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<small>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</small>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<tt>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</tt>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<em>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</em>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<pre>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</pre>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<b>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</b>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<s>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</s>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<i>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</i>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("<u>", javaStart, j - javaStart + 1) > -1 || theText.ToLower().IndexOf("</u>", javaStart, j - javaStart + 1) > -1)
+                                        if (theText.ToLower().IndexOf("font", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("strong", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("basefont", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<big>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</big>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<small>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</small>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<tt>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</tt>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<em>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</em>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<pre>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</pre>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<b>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</b>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<s>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</s>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<i>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</i>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("<u>", markupStart, j - markupStart + 1) > -1 || theText.ToLower().IndexOf("</u>", markupStart, j - markupStart + 1) > -1)
                                         {
                                             // A formatting tag with text on both sides joins the
                                             // two parts into one word.
@@ -217,17 +217,17 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                                         }
                                     }
 
-                                    if (javaEnd < theText.Length && isAtNonWhiteSpace(offset))
+                                    if (baseEnd < theText.Length && isAtNonWhiteSpace(offset))
                                     {
-                                        if (theText[javaEnd] == '&')
+                                        if (theText[baseEnd] == '&')
                                         {
-                                            javaStart = javaEnd;
-                                            if (javaStart > -1)
-                                                j = theText.IndexOf(';', javaStart);
+                                            markupStart = baseEnd;
+                                            if (markupStart > -1)
+                                                j = theText.IndexOf(';', markupStart);
                                             else
                                                 j = -1;
 
-                                            if (javaStart > -1 && j > -1 && theText.ToLower().IndexOf("amp", javaStart, j - javaStart + 1) > -1)
+                                            if (markupStart > -1 && j > -1 && theText.ToLower().IndexOf("amp", markupStart, j - markupStart + 1) > -1)
                                                 return Following(j + 1);
                                             if (j < theText.Length)
                                                 return j + 1;
@@ -242,7 +242,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                 }
 
                 // Any other abutting tag leaves the base boundary unchanged.
-                return javaEnd;
+                return baseEnd;
             }
             else
                 return base.Following(offset);
@@ -274,21 +274,21 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
             if (ignoreXML)
             {
                 int k;
-                int javaStart = base.Preceding(offset);
-                int javaEnd;
-                if (javaStart > 0)
+                int baseStart = base.Preceding(offset);
+                int markupEnd;
+                if (baseStart > 0)
                 {
                     // A '>' between the base start and offset means a tag sits inside the word.
-                    // The count requires that offset is not before javaStart.
-                    if ((javaEnd = theText.IndexOf('>', javaStart, offset-javaStart)) > -1)
+                    // The count requires that offset is not before baseStart.
+                    if ((markupEnd = theText.IndexOf('>', baseStart, offset-baseStart)) > -1)
                     {//Check if inside <>
-                        if ((k = theText.LastIndexOf('<', javaEnd)) > -1)
+                        if ((k = theText.LastIndexOf('<', markupEnd)) > -1)
                         {
                             if (isAtNonWhiteSpace(offset))
                             {
                                 if (k < theText.Length - 1 && isAtNonWhiteSpace(k + 1))
                                 {
-                                    if (theText.ToLower().IndexOf("font", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("strong", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("basefont", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<big>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</big>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<small>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</small>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<tt>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</tt>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<em>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</em>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<pre>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</pre>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<b>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</b>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<s>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</s>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<i>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</i>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("<u>", k, javaEnd - k) > -1 || theText.ToLower().IndexOf("</u>", k, javaEnd - k) > -1)
+                                    if (theText.ToLower().IndexOf("font", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("strong", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("basefont", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<big>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</big>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<small>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</small>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<tt>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</tt>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<em>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</em>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<pre>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</pre>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<b>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</b>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<s>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</s>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<i>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</i>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("<u>", k, markupEnd - k) > -1 || theText.ToLower().IndexOf("</u>", k, markupEnd - k) > -1)
                                     {
                                         // A formatting tag inside the word means the scan keeps
                                         // moving left from its '<'.
@@ -310,7 +310,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                             }
                         }
                         else
-                            return javaStart;
+                            return baseStart;
                     }
                 }
                 // When offset is within a tag's brackets, the word before the tag is used instead.
@@ -319,22 +319,22 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                     return base.Preceding(theText.LastIndexOf('<', offset));
                 }
 
-                if (javaStart > 0 && isAtNonWhiteSpace(offset))
+                if (baseStart > 0 && isAtNonWhiteSpace(offset))
                 { //This is to handle html or xml directly abutted work boundaries e.g. one word and [TAG] word two
 
                     // The word starts right after a '>', so a formatting tag may join it to text
                     // before the '<'.
-                    if (theText[javaStart - 1] == '>')
+                    if (theText[baseStart - 1] == '>')
                     {
-                        javaEnd = javaStart;
-                        if (javaEnd > -1)
-                            k = theText.LastIndexOf('<', javaEnd);
+                        markupEnd = baseStart;
+                        if (markupEnd > -1)
+                            k = theText.LastIndexOf('<', markupEnd);
                         else
                             k = -1;
 
-                        if (k > -1 && javaEnd > -1)
+                        if (k > -1 && markupEnd > -1)
                         {
-                            if (theText.ToLower().IndexOf("font", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("strong", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("basefont", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<big>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</big>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<small>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</small>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<tt>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</tt>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<em>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</em>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<pre>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</pre>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<b>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</b>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<s>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</s>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<i>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</i>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("<u>", k, javaEnd - k + 1) > -1 || theText.ToLower().IndexOf("</u>", k, javaEnd - k + 1) > -1)
+                            if (theText.ToLower().IndexOf("font", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("strong", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("basefont", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<big>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</big>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<small>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</small>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<tt>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</tt>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<em>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</em>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<pre>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</pre>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<b>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</b>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<s>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</s>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<i>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</i>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("<u>", k, markupEnd - k + 1) > -1 || theText.ToLower().IndexOf("</u>", k, markupEnd - k + 1) > -1)
                             {
                                 // The tag counts as inside the word only when text touches its '<'
                                 // on the left.
@@ -349,7 +349,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                         }
                     }
                 }
-                return javaStart;
+                return baseStart;
             }
             else
                 return base.Preceding(offset);

@@ -72,7 +72,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
             // Keep stepping while the character at n is not whitespace, or is an '@' or '.' with a
             // non-separator after it. The scan stops at the first real whitespace or at the end of
             // text.
-            while (n + 1 <= text.Length && (isEmailWhitespace(text[n]) && n + 1 < text.Length && !isEmailWhitespace(text[n + 1]) || !Char.IsWhiteSpace(text[n])))
+            while (n + 1 <= text.Length && (isEmailJoiner(text[n]) && n + 1 < text.Length && !isEmailJoiner(text[n + 1]) || !Char.IsWhiteSpace(text[n])))
             {
                 // An '@' counts only when something other than whitespace follows it, so "name@ "
                 // is not taken as an email.
@@ -102,8 +102,8 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
             bool hasDot = false;
             // Stepping backwards needs text[n-1] and text[n+1], so n is kept above 0 and below the
             // last index.
-            while (n > 0 && n < text.Length - 1 && ((!Char.IsWhiteSpace(text[n+1]) && isEmailWhitespace(text[n]) && !isEmailWhitespace(text[n-1]) && !Char.IsWhiteSpace(text[n-1]))
-                                            || (!Char.IsWhiteSpace(text[n]) && (!Char.IsWhiteSpace(text[n - 1]) || isEmailWhitespace(text[n - 1])))))
+            while (n > 0 && n < text.Length - 1 && ((!Char.IsWhiteSpace(text[n+1]) && isEmailJoiner(text[n]) && !isEmailJoiner(text[n-1]) && !Char.IsWhiteSpace(text[n-1]))
+                                            || (!Char.IsWhiteSpace(text[n]) && (!Char.IsWhiteSpace(text[n - 1]) || isEmailJoiner(text[n - 1])))))
             {
                 if (text[n] == '@' && !Char.IsWhiteSpace(text[n - 1]))
                 {
@@ -118,7 +118,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                 
                 n = iterator.Preceding(n);
                 if (n > 0)
-                    Console.WriteLine("p=" + n + "char=" + text[n] + " " + !Char.IsWhiteSpace(text[n+1]) + " "+isEmailWhitespace(text[n]) + " " + !isEmailWhitespace(text[n-1]) + " " + (!Char.IsWhiteSpace(text[n])));
+                    Console.WriteLine("p=" + n + "char=" + text[n] + " " + !Char.IsWhiteSpace(text[n+1]) + " "+isEmailJoiner(text[n]) + " " + !isEmailJoiner(text[n-1]) + " " + (!Char.IsWhiteSpace(text[n])));
                 else Console.WriteLine("p out");
             }
 
@@ -138,7 +138,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
         /// <summary>
         /// '@' and '.' act as joiners inside an email, not as word separators.
         /// </summary>
-        private bool isEmailWhitespace(char c)
+        private bool isEmailJoiner(char c)
         {
             return c == '@' || c == '.';
         }

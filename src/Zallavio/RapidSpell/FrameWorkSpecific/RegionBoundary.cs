@@ -185,40 +185,40 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
             // Gaps are computed between neighbours, so regions must be in start order first.
             Regions.Sort(regionComparer);
 
-            int[] iStartArr, iEndArr;
+            int[] gapBounds, gapFlags;
             if (Regions.Count == 0)
             {
                 // With no regions, the inverse is the whole text as one region.
-                iStartArr = new int[] { 0, theText.Length };
-                iEndArr = new int[] { IgnoreXML ? 1 : 0 };
+                gapBounds = new int[] { 0, theText.Length };
+                gapFlags = new int[] { IgnoreXML ? 1 : 0 };
             }
             else
             {
                 // n regions give n + 1 gaps: before the first, between each pair, and after the
-                // last. Only the even slots of iEndArr are used.
-                iStartArr = new int[(Regions.Count + 1) * 2];
-                iEndArr = new int[(Regions.Count + 1) * 2];
+                // last. Only the even slots of gapFlags are used.
+                gapBounds = new int[(Regions.Count + 1) * 2];
+                gapFlags = new int[(Regions.Count + 1) * 2];
                 int rc = 0;
-                for (int i = 0; i < iStartArr.Length; i += 2)
+                for (int i = 0; i < gapBounds.Length; i += 2)
                 {
                     if (i == 0)
                     {
-                        iStartArr[i] = 0;
-                        iStartArr[i + 1] = ((int[])Regions[rc])[0];
-                        iEndArr[i] = ((int[])Regions[rc])[2];
+                        gapBounds[i] = 0;
+                        gapBounds[i + 1] = ((int[])Regions[rc])[0];
+                        gapFlags[i] = ((int[])Regions[rc])[2];
                     }
                     else
                     {
-                        iStartArr[i] = ((int[])Regions[rc - 1])[1];
+                        gapBounds[i] = ((int[])Regions[rc - 1])[1];
                         // Each gap takes the XML flag of the region before it, and the leading gap
                         // takes the first region's. For example, length 100 with [10,20) and
                         // [40,50) gives [0,10), [20,40), [50,100). A gap can be empty, such as
                         // [0,0) when the first region starts at 0.
-                        iEndArr[i] = ((int[])Regions[rc - 1])[2];
+                        gapFlags[i] = ((int[])Regions[rc - 1])[2];
                         if (rc < Regions.Count)
-                            iStartArr[i + 1] = ((int[])Regions[rc])[0];
+                            gapBounds[i + 1] = ((int[])Regions[rc])[0];
                         else
-                            iStartArr[i + 1] = theText.Length;
+                            gapBounds[i + 1] = theText.Length;
                     }
                     rc++;
                 }
@@ -226,9 +226,9 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
 
             Regions.Clear();
 
-            for (int i = 0; i < iStartArr.Length; i += 2)
+            for (int i = 0; i < gapBounds.Length; i += 2)
             {
-                Regions.Add(new int[] { iStartArr[i], iStartArr[i + 1], iEndArr[i] });
+                Regions.Add(new int[] { gapBounds[i], gapBounds[i + 1], gapFlags[i] });
             }
         }
 
@@ -323,7 +323,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
 
                     // The region's third entry sets whether XML is ignored while checking the next
                     // element.
-                    IgnoreXML = range[2] == 1 ? true : false;
+                    IgnoreXML = range[2] == 1;
                     return next;
                 }
                 else if (startBoundary != -1)
@@ -335,7 +335,7 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
                 }
                 else if (offset <= range[0])
                 {
-                    IgnoreXML = range[2] == 1 ? true : false;
+                    IgnoreXML = range[2] == 1;
                     // Offset lies before this region, so skip the gap up to its start.
                     return range[0];
                 }
@@ -455,42 +455,42 @@ namespace Zallavio.RapidSpell.FrameWorkSpecific
         {
             // Each call replaces all regions.
             Regions.Clear();
-            Regex rU;
+            Regex regionPattern;
             // Flags are tested in this order. The first one set picks the pattern and the rest are
             // ignored.
             if (IgnoreAllButData)
             {
                 // Singleline lets an element span lines, and the lazy quantifiers stop at the
                 // nearest closing tag.
-                rU = new Regex("<data.*?>(.*?)</data", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                regionPattern = new Regex("<data.*?>(.*?)</data", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             }
             else if (IgnoreAllButScriptTags)
             {
-                rU = new Regex(@"<script.*?>(.*?)</script", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                regionPattern = new Regex(@"<script.*?>(.*?)</script", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             }
             else if (IgnoreAllButAPIComments)
             {
                 // Captures only up to the first closing tag, so text after a nested element's end
                 // tag is left out.
-                rU = new Regex(@"<(?:(?:summary)|(?:remarks)|(?:param)|(?:example)|(?:exception))[^>]*>(.*?)</", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                regionPattern = new Regex(@"<(?:(?:summary)|(?:remarks)|(?:param)|(?:example)|(?:exception))[^>]*>(.*?)</", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             }
             else if (IgnoreNonLiterals)
             {
                 if (Type == RegionBoundary.RegionType.CodeFileVB)
-                    rU = new Regex(@"(\"".*?\"")",
+                    regionPattern = new Regex(@"(\"".*?\"")",
                         RegexOptions.IgnoreCase);
                 else
-                    rU = new Regex(@"(?:(?<!@)\""(.*?(?<!\\))\"")" +
+                    regionPattern = new Regex(@"(?:(?<!@)\""(.*?(?<!\\))\"")" +
                         @"|(?:@\""(?<1>.*?)\"")",
                         RegexOptions.IgnoreCase);
 
 
             }
-            else rU = null;
+            else regionPattern = null;
 
-            if (rU != null)
+            if (regionPattern != null)
             {
-                MatchCollection mc = rU.Matches(t);
+                MatchCollection mc = regionPattern.Matches(t);
 
                 int iStart, iEnd;
                 foreach (Match m in mc)
