@@ -78,7 +78,7 @@ namespace Zallavio.RapidSpell
         /// </summary>
         public RegionBoundary wordIterator = new RegionBoundary(); 
         private int numWords; 
-        private CompareL compare;
+        private SuggestionComparer compare;
         private bool ignoreRtfCodes;
         private bool allowMixedCase;
         private BadWord currentBadWord;
@@ -317,7 +317,7 @@ namespace Zallavio.RapidSpell
         private void Init()
         {
             resourceDecoder = new ResourceDecoder();
-            compare = new CompareL(this);
+            compare = new SuggestionComparer(this);
             badWordList = new ArrayList(100);
             ignoreList = new ArrayList(10);
         }
@@ -716,7 +716,7 @@ namespace Zallavio.RapidSpell
         }
 
 		#region support for searching word suggestions
-		private int p;
+		private int takenCount;
 		private int maxScore;
         private int tail;
 		private int smallestDistance;
@@ -1442,7 +1442,7 @@ namespace Zallavio.RapidSpell
         private bool quoteIsEscaped(int nQuotes, int posQuote, string text)
         {
             bool ret = false;
-            if (nQuotes / 2.0 == System.Math.Round(((double) nQuotes / 2.0)))
+            if (nQuotes / 2.0 == System.Math.Round(nQuotes / 2.0))
             {
                 int atPos=text.LastIndexOf('@', posQuote);
                 if (atPos > -1 )
@@ -1482,7 +1482,7 @@ namespace Zallavio.RapidSpell
             if (wordEnd < wordIterator.Last()) 
             {
 				wordEnd = wordIterator.Following(wordEnd);
-				if( (wordEnd - wordStart ) <=0 || !char.IsLetterOrDigit(theText[wordStart]) || (ignoreRtfCodes && wordStart > 0 && theText.ToString()[wordStart-1]=='\\')) // skip '\'s 
+				if( (wordEnd - wordStart ) <=0 || !char.IsLetterOrDigit(theText[wordStart]) || (ignoreRtfCodes && wordStart > 0 && theText[wordStart-1]=='\\')) // skip '\'s 
                 {
                     return GetNextWord();
 				}
@@ -1687,21 +1687,21 @@ namespace Zallavio.RapidSpell
 						// the window covers words 840 to 999.
 						if (dw > (numWords - radius)) dw = (numWords - radius);
 						if (dw < radius) dw=radius;
-						int nThings = (radius * 2);
+						int windowSize = (radius * 2);
 						
-						// For a dictionary smaller than the window, nThings is cut so that
+						// For a dictionary smaller than the window, windowSize is cut so that
 						// GetRange does not run past the end.
-						if (nThings > mainDictionary.Count) nThings = mainDictionary.Count - (dw-radius);
+						if (windowSize > mainDictionary.Count) windowSize = mainDictionary.Count - (dw-radius);
 						
-						sList = new ArrayList(mainDictionary.GetRange(dw-radius,nThings));
+						sList = new ArrayList(mainDictionary.GetRange(dw-radius,windowSize));
 						
 						// This applies the same clamping as dw, but to the reverse list, whose
 						// count LoadReverseList guarantees equals numWords.
 						if (ds < radius) ds=radius;
 						else if (ds > (reverseSortedDictionary.Count-radius)) ds = reverseSortedDictionary.Count-radius;
 						
-						if (nThings > reverseSortedDictionary.Count) nThings = reverseSortedDictionary.Count - (ds-radius);
-						sList.AddRange(reverseSortedDictionary.GetRange(ds-radius,nThings));
+						if (windowSize > reverseSortedDictionary.Count) windowSize = reverseSortedDictionary.Count - (ds-radius);
+						sList.AddRange(reverseSortedDictionary.GetRange(ds-radius,windowSize));
 					}
 					
 
@@ -1830,8 +1830,8 @@ namespace Zallavio.RapidSpell
 								GeneratePhoneticList();
 							}
 
-							string phoneticDict2=(String)mainDicListPhonetic[i];
-							if (phoneticDict2.Equals(phoneticWord))
+							string phoneticDictWord=(String)mainDicListPhonetic[i];
+							if (phoneticDictWord.Equals(phoneticWord))
 							{
 								dictWord = ((string)mainDictionary[i]);
 								if (capsFirst)
@@ -1859,13 +1859,13 @@ namespace Zallavio.RapidSpell
 					}
 					if (includeUserDictionaryInSuggestions)
 					{
-						string phoneticDict2;
+						string phoneticDictWord;
                         //parse user dictionary
                         for (int i = 0; i < userDicList.Count; i++)
 						{
 							dictWord = ((string)userDicList[i]);
-							phoneticDict2=PhoneticsProcessor.MetaPhone(dictWord);
-							if (phoneticDict2.Equals(phoneticWord))
+							phoneticDictWord=PhoneticsProcessor.MetaPhone(dictWord);
+							if (phoneticDictWord.Equals(phoneticWord))
 							{
 								if (capsFirst)
 								{
@@ -1914,9 +1914,8 @@ namespace Zallavio.RapidSpell
                         char[] toLookFor = new char[] { ',','.','!','@','#','$','%','^','&','+','|',';',':','\'','\"','?','~','`','’','”' };
                         for (int i = 0; i < toLookFor.Length; i++)
                         {
-                            int intLocation = word.IndexOf(toLookFor[i]);
-                            int location = intLocation;
-                            if (intLocation > -1 && LookUpMainDictionary(word.Substring(0, location)) && LookUpMainDictionary(word.Substring(location + 1)))
+                            int location = word.IndexOf(toLookFor[i]);
+                            if (location > -1 && LookUpMainDictionary(word.Substring(0, location)) && LookUpMainDictionary(word.Substring(location + 1)))
                             {
                                 sugList.Add(word.Substring(0,location+1) + " " + word.Substring(location+1));
                             }
@@ -1964,7 +1963,7 @@ namespace Zallavio.RapidSpell
 			{
 				loadedQryWrd = queryWord;
 				qryLenI=queryWord.Length;
-				qryLen=((double)qryLenI);
+				qryLen=qryLenI;
 			}
 			
 
@@ -2017,7 +2016,7 @@ namespace Zallavio.RapidSpell
 			{
 				loadedQryWrd=queryWord;
 				qryLenI=queryWord.Length;
-				qryLen=((double)qryLenI);
+				qryLen=qryLenI;
 			}
             
 			maxScore = dictionaryWord.Length;
@@ -2027,7 +2026,7 @@ namespace Zallavio.RapidSpell
 			// The taken array records which query positions are already used, so that one query
 			// character cannot back two dictionary characters.
 			taken = new int[maxScore];
-			p=0;
+			takenCount=0;
 			for (int i =0; i < maxScore; i++) 
 			{
 				// Starting at the dictionary word length means any real match, whose distance is
@@ -2039,9 +2038,9 @@ namespace Zallavio.RapidSpell
 					isTaken = false;
 					if (dictionaryWord[i]==queryWord[q])
 					{
-						// Only the first p entries are live. p is capped at 15, so later matches
-						// overwrite the last recorded slot.
-						for (int z = 0; z < p; z++) //if this character of the query has already been matched to another char, no good
+						// Only the first takenCount entries are live. takenCount is capped at 15, so later
+						// matches overwrite the last recorded slot.
+						for (int z = 0; z < takenCount; z++) //if this character of the query has already been matched to another char, no good
 						{ 
 							if (taken[z]==q)
 							{
@@ -2071,8 +2070,8 @@ namespace Zallavio.RapidSpell
 				// length.
 				if (smallestDistance != tail) // we found an existing character in the misspelt word for the character for the word we're comapring it with
 				{
-					taken[p] = chosenCharPos;
-					if (p<15) p++;
+					taken[takenCount] = chosenCharPos;
+					if (takenCount<15) takenCount++;
 					agreement += (tail - smallestDistance)/((double)tail);
 				}
 			}
@@ -2085,13 +2084,13 @@ namespace Zallavio.RapidSpell
 	    /// Orders suggestions so that the one most like the misspelt word comes first. It uses the
 	    /// same score as suggestionScore2b, measured against the word set through with().
 	    /// </summary>
-	    private class CompareL : IComparer
+	    private class SuggestionComparer : IComparer
 	    {
             private string topWord;
-		    RapidSpellChecker rsc;
-		    public CompareL(RapidSpellChecker r)
+		    RapidSpellChecker checker;
+		    public SuggestionComparer(RapidSpellChecker checker)
 		    {
-			    rsc = r;
+			    this.checker = checker;
 		    }
 
 		    /// <summary>
@@ -2107,7 +2106,7 @@ namespace Zallavio.RapidSpell
                 // The b-minus-a order sorts higher scores first. Scaling by 100 and truncating
                 // means two scores less than 0.01 apart compare as equal, for example 0.785 and
                 // 0.779.
-                return (int)(100d*(rsc.suggestionScore2b(topWord, (string) b) - rsc.suggestionScore2b(topWord, (string) a)));
+                return (int)(100d*(checker.suggestionScore2b(topWord, (string) b) - checker.suggestionScore2b(topWord, (string) a)));
             }
 
             /// <summary>
