@@ -29,11 +29,10 @@ namespace StudioSpell
 		{
 			get
 			{
-				return spep.GetText(ep);
+				return startPoint.GetText(endPoint);
 			}
 			set
 			{
-				EnvDTE.TextSelection tsel = document.Selection;
 				document.Selection.SelectAll();
 				document.Selection.Text = value;
 			}
@@ -44,7 +43,7 @@ namespace StudioSpell
 			{
 				// The length of the text before the selection, whose line breaks are CRLF pairs, is
 				// the index in Text that the setter takes.
-				return spep.GetText(document.Selection.TopPoint).Length;
+				return startPoint.GetText(document.Selection.TopPoint).Length;
 			}
 			// Converts a string index to an editor offset; each "\n" before it is subtracted
 			// because the editor counts a CRLF pair as one character. Example: index 10 after one
@@ -96,16 +95,16 @@ namespace StudioSpell
 			}
 		}
 		private EnvDTE.TextDocument document;
-		private EnvDTE.EditPoint spep;
-		private EnvDTE.EditPoint ep;
+		private EnvDTE.EditPoint startPoint;
+		private EnvDTE.EditPoint endPoint;
 		private EnvDTE.EditPoint selectionStart;
 		private EnvDTE.EditPoint selectionEnd;
 
 		public DocumentInterface(EnvDTE.TextDocument document)
 		{
 			this.document = document;
-			spep = document.StartPoint.CreateEditPoint();
-			ep = document.EndPoint.CreateEditPoint();
+			startPoint = document.StartPoint.CreateEditPoint();
+			endPoint = document.EndPoint.CreateEditPoint();
 			selectionStart = document.StartPoint.CreateEditPoint();
 			selectionEnd = document.StartPoint.CreateEditPoint();
 		}

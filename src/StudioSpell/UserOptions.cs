@@ -50,15 +50,15 @@ namespace StudioSpell
                     // With no resolver on the document or the reader, DTDs and external entities
                     // referenced by the file are not fetched.
                     xdoc.XmlResolver = null;
-                    XmlTextReader textRead = new XmlTextReader(projectDir + "StudioSpellSettings.xml");
-                    textRead.XmlResolver = null;
+                    XmlTextReader reader = new XmlTextReader(projectDir + "StudioSpellSettings.xml");
+                    reader.XmlResolver = null;
                     try
                     {
-                        xdoc.Load(textRead);
+                        xdoc.Load(reader);
                     }
                     finally
                     {
-                        textRead.Close();
+                        reader.Close();
                     }
                     // Every element must exist. A missing one makes SelectSingleNode return null,
                     // and the load falls back to the defaults. ToUpper makes the match
@@ -88,30 +88,29 @@ namespace StudioSpell
                     // OpenSubKey returns null for a missing key, so the following call throws and
                     // the defaults apply. Each flag value must be present and be a string,
                     // otherwise ToUpper or the cast throws, with the same result.
-                    RegistryKey baseRegistryKey = Registry.LocalMachine;
-                    RegistryKey sk1 = baseRegistryKey.OpenSubKey("SOFTWARE");
-                    RegistryKey sk2 = sk1.OpenSubKey("Zallavio");
-                    RegistryKey sk3 = sk2.OpenSubKey("StudioSpell");
+                    RegistryKey softwareKey = Registry.LocalMachine.OpenSubKey("SOFTWARE");
+                    RegistryKey zallavioKey = softwareKey.OpenSubKey("Zallavio");
+                    RegistryKey studioSpellKey = zallavioKey.OpenSubKey("StudioSpell");
 
-                    ShowSummary = (((string)sk3.GetValue("ShowSummary")).ToUpper() == "TRUE");
-                    ModalDialog = (((string)sk3.GetValue("ModalDialog")).ToUpper() == "TRUE");
-                    PreCheckDocument = (((string)sk3.GetValue("PreCheckDocument")).ToUpper() == "TRUE");
-                    CycleDocs = (((string)sk3.GetValue("CycleDocs")).ToUpper() == "TRUE");
-                    StoreUserDictionaryInProject = (((string)sk3.GetValue("StoreUserDictionaryInProject")).ToUpper() == "TRUE");
-                    FileExtensions = (string)sk3.GetValue("FileExtensions");
-                    UserDictionaryPath = (string)sk3.GetValue("UserDictionaryPath");
-                    StoreIgnoreAlls = (((string)sk3.GetValue("StoreIgnoreAlls")).ToUpper() == "TRUE");
+                    ShowSummary = (((string)studioSpellKey.GetValue("ShowSummary")).ToUpper() == "TRUE");
+                    ModalDialog = (((string)studioSpellKey.GetValue("ModalDialog")).ToUpper() == "TRUE");
+                    PreCheckDocument = (((string)studioSpellKey.GetValue("PreCheckDocument")).ToUpper() == "TRUE");
+                    CycleDocs = (((string)studioSpellKey.GetValue("CycleDocs")).ToUpper() == "TRUE");
+                    StoreUserDictionaryInProject = (((string)studioSpellKey.GetValue("StoreUserDictionaryInProject")).ToUpper() == "TRUE");
+                    FileExtensions = (string)studioSpellKey.GetValue("FileExtensions");
+                    UserDictionaryPath = (string)studioSpellKey.GetValue("UserDictionaryPath");
+                    StoreIgnoreAlls = (((string)studioSpellKey.GetValue("StoreIgnoreAlls")).ToUpper() == "TRUE");
                     StoreOptionsInProject = false;
-                    IgnoreWordsWithDigits = (((string)sk3.GetValue("IgnoreWordsWithDigits")).ToUpper() == "TRUE");
-                    IgnoreURLs = (((string)sk3.GetValue("IgnoreURLs")).ToUpper() == "TRUE");
-                    IgnoreCapitalized = (((string)sk3.GetValue("IgnoreCapitalized")).ToUpper() == "TRUE");
-                    AllowMixedCase = (((string)sk3.GetValue("AllowMixedCase")).ToUpper() == "TRUE");
-                    WarnDuplicates = (((string)sk3.GetValue("WarnDuplicates")).ToUpper() == "TRUE");
-                    CheckOnlyAPIComments = ((string)sk3.GetValue("CheckOnlyAPIComments")).ToUpper() == "TRUE";
-                    IgnoreNonSenseStrings = ((string)sk3.GetValue("IgnoreNonSenseStrings")).ToUpper() == "TRUE";
-                    sk3.Close();
-                    sk2.Close();
-                    sk1.Close();
+                    IgnoreWordsWithDigits = (((string)studioSpellKey.GetValue("IgnoreWordsWithDigits")).ToUpper() == "TRUE");
+                    IgnoreURLs = (((string)studioSpellKey.GetValue("IgnoreURLs")).ToUpper() == "TRUE");
+                    IgnoreCapitalized = (((string)studioSpellKey.GetValue("IgnoreCapitalized")).ToUpper() == "TRUE");
+                    AllowMixedCase = (((string)studioSpellKey.GetValue("AllowMixedCase")).ToUpper() == "TRUE");
+                    WarnDuplicates = (((string)studioSpellKey.GetValue("WarnDuplicates")).ToUpper() == "TRUE");
+                    CheckOnlyAPIComments = ((string)studioSpellKey.GetValue("CheckOnlyAPIComments")).ToUpper() == "TRUE";
+                    IgnoreNonSenseStrings = ((string)studioSpellKey.GetValue("IgnoreNonSenseStrings")).ToUpper() == "TRUE";
+                    studioSpellKey.Close();
+                    zallavioKey.Close();
+                    softwareKey.Close();
                 }
             }
             catch (Exception)
@@ -156,29 +155,28 @@ namespace StudioSpell
 		{
             if (StoreOptionsInProject == false)
             {
-                RegistryKey baseRegistryKey = Registry.LocalMachine;
-                RegistryKey sk1 = baseRegistryKey.OpenSubKey("SOFTWARE");
-                RegistryKey sk2 = sk1.OpenSubKey("Zallavio");
-                RegistryKey sk3 = sk2.OpenSubKey("StudioSpell", true);
+                RegistryKey softwareKey = Registry.LocalMachine.OpenSubKey("SOFTWARE");
+                RegistryKey zallavioKey = softwareKey.OpenSubKey("Zallavio");
+                RegistryKey studioSpellKey = zallavioKey.OpenSubKey("StudioSpell", true);
 
-                sk3.SetValue("ShowSummary", ShowSummary);
-                sk3.SetValue("ModalDialog", ModalDialog);
-                sk3.SetValue("PreCheckDocument", PreCheckDocument);
-                sk3.SetValue("CycleDocs", CycleDocs);
-                sk3.SetValue("StoreUserDictionaryInProject", StoreUserDictionaryInProject);
-                sk3.SetValue("UserDictionaryPath", UserDictionaryPath);
-                sk3.SetValue("FileExtensions", FileExtensions);
-                sk3.SetValue("StoreIgnoreAlls", StoreIgnoreAlls);
-                sk3.SetValue("IgnoreWordsWithDigits", IgnoreWordsWithDigits);
-                sk3.SetValue("IgnoreURLs", IgnoreURLs);
-                sk3.SetValue("IgnoreCapitalized", IgnoreCapitalized);
-                sk3.SetValue("AllowMixedCase", AllowMixedCase);
-                sk3.SetValue("WarnDuplicates", WarnDuplicates);
-                sk3.SetValue("IgnoreNonSenseStrings", IgnoreNonSenseStrings);
-                sk3.SetValue("CheckOnlyAPIComments", CheckOnlyAPIComments);
-                sk3.Close();
-                sk2.Close();
-                sk1.Close();
+                studioSpellKey.SetValue("ShowSummary", ShowSummary);
+                studioSpellKey.SetValue("ModalDialog", ModalDialog);
+                studioSpellKey.SetValue("PreCheckDocument", PreCheckDocument);
+                studioSpellKey.SetValue("CycleDocs", CycleDocs);
+                studioSpellKey.SetValue("StoreUserDictionaryInProject", StoreUserDictionaryInProject);
+                studioSpellKey.SetValue("UserDictionaryPath", UserDictionaryPath);
+                studioSpellKey.SetValue("FileExtensions", FileExtensions);
+                studioSpellKey.SetValue("StoreIgnoreAlls", StoreIgnoreAlls);
+                studioSpellKey.SetValue("IgnoreWordsWithDigits", IgnoreWordsWithDigits);
+                studioSpellKey.SetValue("IgnoreURLs", IgnoreURLs);
+                studioSpellKey.SetValue("IgnoreCapitalized", IgnoreCapitalized);
+                studioSpellKey.SetValue("AllowMixedCase", AllowMixedCase);
+                studioSpellKey.SetValue("WarnDuplicates", WarnDuplicates);
+                studioSpellKey.SetValue("IgnoreNonSenseStrings", IgnoreNonSenseStrings);
+                studioSpellKey.SetValue("CheckOnlyAPIComments", CheckOnlyAPIComments);
+                studioSpellKey.Close();
+                zallavioKey.Close();
+                softwareKey.Close();
 
                 // Load prefers the file, so it is removed to make the registry values take effect
                 // next time.
@@ -191,32 +189,32 @@ namespace StudioSpell
             {
                 // This overwrites the file. Element names must match those Load selects under
                 // Settings. UserDictionaryPath and FileExtensions must not be null.
-                XmlWriter xr = new XmlTextWriter(projectDir+ "StudioSpellSettings.xml", Encoding.GetEncoding("UTF-8"));
+                XmlWriter writer = new XmlTextWriter(projectDir+ "StudioSpellSettings.xml", Encoding.GetEncoding("UTF-8"));
                 try
                 {
-                    xr.WriteStartDocument(true);
-                    xr.WriteStartElement("Settings");
-                    xr.WriteElementString("ShowSummary", "", ShowSummary.ToString());
-                    xr.WriteElementString("ModalDialog", "", ModalDialog.ToString());
-                    xr.WriteElementString("PreCheckDocument", "", PreCheckDocument.ToString());
-                    xr.WriteElementString("CycleDocs", "", CycleDocs.ToString());
-                    xr.WriteElementString("StoreUserDictionaryInProject", "", StoreUserDictionaryInProject.ToString());
-                    xr.WriteElementString("UserDictionaryPath", "", UserDictionaryPath.ToString());
-                    xr.WriteElementString("FileExtensions", "", FileExtensions.ToString());
-                    xr.WriteElementString("StoreIgnoreAlls", "", StoreIgnoreAlls.ToString());
-                    xr.WriteElementString("IgnoreWordsWithDigits", "", IgnoreWordsWithDigits.ToString());
-                    xr.WriteElementString("IgnoreURLs", "", IgnoreURLs.ToString());
-                    xr.WriteElementString("IgnoreCapitalized", "", IgnoreCapitalized.ToString());
-                    xr.WriteElementString("AllowMixedCase", "", AllowMixedCase.ToString());
-                    xr.WriteElementString("WarnDuplicates", "", WarnDuplicates.ToString());
-                    xr.WriteElementString("IgnoreNonSenseStrings", "", IgnoreNonSenseStrings.ToString());
-                    xr.WriteElementString("CheckOnlyAPIComments", "", CheckOnlyAPIComments.ToString());
-                    xr.WriteEndElement();
-                    xr.WriteEndDocument();
+                    writer.WriteStartDocument(true);
+                    writer.WriteStartElement("Settings");
+                    writer.WriteElementString("ShowSummary", "", ShowSummary.ToString());
+                    writer.WriteElementString("ModalDialog", "", ModalDialog.ToString());
+                    writer.WriteElementString("PreCheckDocument", "", PreCheckDocument.ToString());
+                    writer.WriteElementString("CycleDocs", "", CycleDocs.ToString());
+                    writer.WriteElementString("StoreUserDictionaryInProject", "", StoreUserDictionaryInProject.ToString());
+                    writer.WriteElementString("UserDictionaryPath", "", UserDictionaryPath.ToString());
+                    writer.WriteElementString("FileExtensions", "", FileExtensions.ToString());
+                    writer.WriteElementString("StoreIgnoreAlls", "", StoreIgnoreAlls.ToString());
+                    writer.WriteElementString("IgnoreWordsWithDigits", "", IgnoreWordsWithDigits.ToString());
+                    writer.WriteElementString("IgnoreURLs", "", IgnoreURLs.ToString());
+                    writer.WriteElementString("IgnoreCapitalized", "", IgnoreCapitalized.ToString());
+                    writer.WriteElementString("AllowMixedCase", "", AllowMixedCase.ToString());
+                    writer.WriteElementString("WarnDuplicates", "", WarnDuplicates.ToString());
+                    writer.WriteElementString("IgnoreNonSenseStrings", "", IgnoreNonSenseStrings.ToString());
+                    writer.WriteElementString("CheckOnlyAPIComments", "", CheckOnlyAPIComments.ToString());
+                    writer.WriteEndElement();
+                    writer.WriteEndDocument();
                 }
                 finally
                 {
-                    xr.Close();
+                    writer.Close();
                 }
             }
 		}
