@@ -65,7 +65,7 @@ namespace StudioSpell
 					// "StudioSpell.Connect.StudioSpell", and puts it first on the Tools menu.
 					Command command = commands.AddNamedCommand(addInInstance, "StudioSpell", "StudioSpell", "Executes the command for StudioSpell", true, 2, ref contextGUIDS, (int)vsCommandStatus.vsCommandStatusSupported+(int)vsCommandStatus.vsCommandStatusEnabled);
 					CommandBar toolsBar = commandBars["Tools"];
-					CommandBarControl toolsControl = (CommandBarControl)command.AddControl(toolsBar, 1);
+					command.AddControl(toolsBar, 1);
 					
 				}
 				catch(System.Exception ex)
@@ -254,11 +254,11 @@ namespace StudioSpell
 		}
 
 		private int countProjectItems(ProjectItems projectItems, int count){
-			foreach (ProjectItem proj in projectItems)
+			foreach (ProjectItem projectItem in projectItems)
 			{
 				count++;
-				if(proj.ProjectItems!=null){
-					count = countProjectItems(proj.ProjectItems, count);
+				if(projectItem.ProjectItems!=null){
+					count = countProjectItems(projectItem.ProjectItems, count);
 				}
 			}
 			return count;
@@ -428,13 +428,9 @@ namespace StudioSpell
 			if(doc==null)
 				return false;
 
-			string fileName = doc.FullName;
-			string[] nameParts = fileName.Split('.');
-
 			Zallavio.RapidSpell.RapidSpellGUIQuickClick guiClick = new RapidSpellGUIQuickClick();
 			DocumentInterface docInter = new DocumentInterface((TextDocument)doc.Object("TextDocument"));
 			guiClick.ThirdPartyTextComponentToCheck = docInter;
-			int oldPos = docInter.SelectionStart;
 			docInter.SelectionStart = 0;
 			docInter.SelectionLength = 0;
 			guiClick.Check();
@@ -562,8 +558,8 @@ namespace StudioSpell
 			{
 				int height = control.Height;
 				int width = control.Width;
-				object objTemp = null;
-				string strFullTypeName = "{F5C58CE3-FC44-4809-9838-61553E45CD26}";
+				object controlObject = null;
+				string guidPosition = "{F5C58CE3-FC44-4809-9838-61553E45CD26}";
 				
 				Windows2 win2 = (Windows2) applicationObject.Windows;
 				
@@ -572,11 +568,11 @@ namespace StudioSpell
 				//Create Window
 				try
 				{					
-					// The created control comes back through objTemp. The summary field is
+					// The created control comes back through controlObject. The summary field is
 					// replaced by that instance, so the one built in ConstructWindow is not the
 					// one shown.
-					m_TheToolWindow = win2.CreateToolWindow2(addInInstance, objAssembly.Location, "StudioSpell.ErrorSummary", "StudioSpell", strFullTypeName, ref objTemp);
-					this.summary = (ErrorSummary)(objTemp);
+					m_TheToolWindow = win2.CreateToolWindow2(addInInstance, objAssembly.Location, "StudioSpell.ErrorSummary", ResConst.ToolWinCaption, guidPosition, ref controlObject);
+					this.summary = (ErrorSummary)(controlObject);
 				}
 				catch(Exception e)
 				{
@@ -782,7 +778,7 @@ namespace StudioSpell
 						{
 							if(!cancelled)
 							{
-								bool changeMade = true;
+								bool mayHaveErrors = true;
 								if(options.PreCheckDocument)
 								{
 									// do a pre-check, see if they'd like us to parse it
@@ -809,13 +805,13 @@ namespace StudioSpell
 									CheckerEngine.IgnoreWordsWithNoSuggestions = options.IgnoreNonSenseStrings;
 									CheckerEngine.CheckOnlyAPIComments = options.CheckOnlyAPIComments;
 
-									changeMade = preCheck(projectItem, CheckerEngine);
+									mayHaveErrors = preCheck(projectItem, CheckerEngine);
 								}
 								
-								// Without a pre-check, changeMade stays true and every checkable
+								// Without a pre-check, mayHaveErrors stays true and every checkable
 								// file is offered. With a pre-check, only files that have errors
 								// are offered.
-								if(changeMade)
+								if(mayHaveErrors)
 								{
 									DialogResult result = MessageBox.Show("Spell check: "+projectItem.Name+"?"+ (options.PreCheckDocument?" It has errors.":""),"Continue Checking?", MessageBoxButtons.YesNoCancel);
 									if(result == DialogResult.Cancel)

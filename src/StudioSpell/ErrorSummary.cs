@@ -143,7 +143,6 @@ namespace StudioSpell
 			progress.Value = 100;
 			progressBar1.Value = progress.Value;
 			ArrayList docs = new ArrayList();
-			docs.Clear();
 			docs.AddRange(errors.Keys);
 			// Keys come from a Hashtable with no order, so they are sorted by item name for a
 			// stable list.
@@ -167,7 +166,6 @@ namespace StudioSpell
 				listBox1.SelectedIndex = -1;
 				openButton.Enabled = false;
 			}
-			docs = null;
 			progressBar1.Value = 0;
 			progress.Value = 0;
 		}
