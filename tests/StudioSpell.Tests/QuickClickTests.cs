@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using EnvDTE;
 using Xunit;
 using Zallavio.RapidSpell;
 
@@ -11,9 +10,10 @@ namespace StudioSpell.Tests
     public class QuickClickTests
     {
         /// <summary>
-        /// Joined as Connect.continuousSpell joins the window to the active document (nothing calls
-        /// it). The suggestions menu runs a loop of its own until it closes, so it is opened and
-        /// worked through BeginInvoke, and closed as Mono closes it after a mouse click.
+        /// Started through Connect.continuousSpell, which joins the window to the active document
+        /// (nothing in the add-in calls it). The suggestions menu runs a loop of its own until it
+        /// closes, so it is opened and worked through BeginInvoke, and closed as Mono closes it
+        /// after a mouse click.
         /// </summary>
         [Fact]
         public void QuickClickListsTheBadWordsAndPutsAPickedSuggestionInPlace()
@@ -22,15 +22,8 @@ namespace StudioSpell.Tests
             {
                 RapidSpellGUIQuickClick q = s.On(() =>
                 {
-                    Document doc = ((_DTE)s.Ide.P).ActiveDocument;
-                    RapidSpellGUIQuickClick guiClick = new RapidSpellGUIQuickClick();
-                    DocumentInterface docInter = new DocumentInterface((TextDocument)doc.Object("TextDocument"));
-                    guiClick.ThirdPartyTextComponentToCheck = docInter;
-                    docInter.SelectionStart = 0;
-                    docInter.SelectionLength = 0;
-                    guiClick.Check();
-                    guiClick.Show();
-                    return guiClick;
+                    typeof(Connect).GetMethod("continuousSpell", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(s.Ide.Connect, null);
+                    return Application.OpenForms.OfType<RapidSpellGUIQuickClick>().Single();
                 });
                 Func<Control[]> links = () => s.On(() => Session.Find(q, "badWordsPanel").Controls.Cast<Control>().ToArray());
                 Assert.Equal(new[] { "wrold", "teh" }, links().Select(c => c.Text));
